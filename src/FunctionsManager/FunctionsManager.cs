@@ -1623,7 +1623,7 @@ namespace RENLAVO.FM.FunctionsManager
             /// <summary>
             /// Attribute value xml start
             /// </summary>
-            protected const string _AttributeValueXmlStart = "=\"";
+            public const string _AttributeValueXmlStart = "=\"";
             /// <summary>
             /// Attribute value xml end
             /// </summary>
@@ -2108,7 +2108,7 @@ namespace RENLAVO.FM.FunctionsManager
                 string startElement = _ElementXmlStartStart + XmlName + attribute + _ElementXmlEndEnd;
 
                 //prefix the icon path with the absolute bin path
-                startElement = startElement.Replace(_PathAttributeXmlName + _AttributeValueXmlStart, _PathAttributeXmlName + _AttributeValueXmlStart + ((FMGFLContext)MyContext).AbsoluteBinPath);
+                startElement = startElement.Replace(_PathAttributeXmlName + GFLAttribute._AttributeValueXmlStart, _PathAttributeXmlName + GFLAttribute._AttributeValueXmlStart + ((FMGFLContext)MyContext).AbsoluteBinPath);
 
                 ElementXml.Append(startElement);
             }
@@ -2973,7 +2973,7 @@ namespace RENLAVO.FM.FunctionsManager
                 xmlWriter.WriteAttributeString(_XmlFunctionNameName, dialogBoxName);
                 xmlWriter.WriteAttributeString(_XmlFunctionHelpName, dialogBoxName);
                 xmlWriter.WriteAttributeString(_PMFunctionHasGUIId, "true");
-                xmlWriter.WriteAttributeString(_XmlFunctionFunctionIdName, functionsIds[dialogBoxName].DTMId.ToString());
+                xmlWriter.WriteAttributeString(_XmlFunctionFunctionIdName, functionsIds[FUNCTION_DIALOG_BOX_IDENTIFIER + dialogBoxName].DTMId.ToString());
 
                 //add the enable / disable attributes
                 xmlWriter.WriteStartElement(_XmlFunctionStatusName);
@@ -3416,6 +3416,10 @@ namespace RENLAVO.FM.FunctionsManager
                     //initialize the functions collections
                     FunctionsModelDatas datas = functionsModels[modelId];
                     FunctionDatas functionDatas = new FunctionDatas(FUNCTION_DIALOG_BOX_IDENTIFIER + dialogBoxName, modelId, true, DialogBoxFunctionTag, GetNewFunctionDTMid());
+                    datas.Add(functionDatas.FunctionModelId, functionDatas);
+                    functionsIds.Add(functionDatas.FunctionModelId, functionDatas);
+                    functionsDTMIds.Add(functionDatas.DTMId, functionDatas);
+                    this.dialogBoxList.Add(dialogBoxName);
                     dialogBoxModelId = uiOwner.UIOwnerId + "Functions";
                     //initialize the service
                     RegisterFunctionService(modelId, FUNCTION_DIALOG_BOX_IDENTIFIER + dialogBoxName, dialogBoxName);
@@ -3434,7 +3438,7 @@ namespace RENLAVO.FM.FunctionsManager
             foreach (string dialogBoxName in dialogBoxList)
             {
                 servicesManager.UnregisterGraphicalService(dialogBoxName);
-                UnregisterFunctionService(modelId, dialogBoxName);
+                UnregisterFunctionService(modelId, FUNCTION_DIALOG_BOX_IDENTIFIER + dialogBoxName);
                 this.dialogBoxList.Remove(dialogBoxName);
             }
         }
