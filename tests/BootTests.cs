@@ -32,7 +32,7 @@ namespace RENLAVO.FM.Tests
             host.kernel.Stop(host.brick);
             host.kernel.Release(host.brick);
             Assert.Null(host.brick.functionsProvider);
-            ((IAttribute)host.parametersManager.GetElement("MDL#RENLAVO.FM.DatasModel|CFG#UseContext|ATB#userProfile")).ChangeFromString(this, "Expert");
+            Booting.UseContext(host, "userProfile").ChangeFromString(this, "Expert");
             Assert.Equal(false, ((IAttribute)host.parametersManager.GetElement("MDL#Example|CFG#Calibrate|PRM#Status|ATB#enabled")).AsObject());
         }
 

@@ -2,6 +2,7 @@
 using System.Linq;
 using System.Xml.Linq;
 //
+using ParametersManager.Valorizations.Attributes;
 using RENLAVO.FM.Example;
 #endregion
 
@@ -42,6 +43,14 @@ namespace RENLAVO.FM.Tests
         public static string State(Host host, string name, string state)
         {
             return (string)Function(host, name).Element("Status").Attribute(state);
+        }
+
+        /// <summary>
+        /// Gets an attribute of the use context in the FM datas model
+        /// </summary>
+        public static IAttribute UseContext(Host host, string attributeId)
+        {
+            return (IAttribute)host.parametersManager.GetElement("MDL#RENLAVO.FM.DatasModel|CFG#UseContext|ATB#" + attributeId);
         }
 
         /// <summary>

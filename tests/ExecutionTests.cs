@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 //
 using ArchitectureLayer.Services;
-using ParametersManager.Valorizations.Attributes;
 using RENLAVO.FM.Architecture;
 using RENLAVO.FM.Example;
 using Xunit;
@@ -44,7 +43,7 @@ namespace RENLAVO.FM.Tests
 
             Assert.Equal("<InvokeFunctionRequestRet started=\"true\"/>", functionsProvider.RequestFunctionExecution(0, "preProcessingPhase"));
             Assert.Equal("<FunctionFinishedArgs functionId=\"0\" success=\"true\"/>", host.servicesManager.events.Single(notifiedEvent => notifiedEvent.Key == _FunctionFinished).Value);
-            Assert.Equal("preProcessingPhase", ((IAttribute)host.parametersManager.GetElement("MDL#RENLAVO.FM.DatasModel|CFG#UseContext|ATB#operationPhase")).AsString());
+            Assert.Equal("preProcessingPhase", Booting.UseContext(host, "operationPhase").AsString());
 
             Assert.Equal("<InvokeFunctionRequestRet started=\"true\"/>", functionsProvider.RequestFunctionExecution(1, "preProcessingPhase"));
             Assert.Equal(1, Booting.Events(host, _FunctionFinished));

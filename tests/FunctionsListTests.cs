@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 //
-using ParametersManager.Valorizations.Attributes;
 using RENLAVO.FM.Architecture;
 using RENLAVO.FM.Example;
 using Xunit;
@@ -74,7 +73,7 @@ namespace RENLAVO.FM.Tests
             Assert.Equal("report", (string)reports.Element("Function").Attribute("name"));
             Assert.Equal("Print", (string)rootGroup.Element("StandardFunction").Element("ApplicationId").Attribute("applicationId"));
 
-            Assert.Equal("postProcessingPhase", ((IAttribute)host.parametersManager.GetElement("MDL#RENLAVO.FM.DatasModel|CFG#UseContext|ATB#operationPhase")).AsString());
+            Assert.Equal("postProcessingPhase", Booting.UseContext(host, "operationPhase").AsString());
         }
 
         [Fact]
@@ -170,7 +169,7 @@ namespace RENLAVO.FM.Tests
             Booting.FunctionsList(host);
 
             host.brick.functionsProvider.SetUserProfile("Expert");
-            Assert.Equal("Expert", ((IAttribute)host.parametersManager.GetElement("MDL#RENLAVO.FM.DatasModel|CFG#UseContext|ATB#userProfile")).AsString());
+            Assert.Equal("Expert", Booting.UseContext(host, "userProfile").AsString());
             Assert.Equal(1, Booting.Events(host, _FunctionsListChanged));
             Assert.Equal("true", Booting.State(host, "calibrate", "enabled"));
 
