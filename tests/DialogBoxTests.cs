@@ -61,7 +61,9 @@ namespace RENLAVO.FM.Tests
             functionsProvider.UnregisterDialogBoxFunctions("Example", uiOwner);
             Assert.Null(Booting.Function(host, _SettingsDialogBox));
             Assert.False(host.servicesManager.GraphicalServiceRegistered(_SettingsDialogBox));
-            Assert.Equal("<GetServiceIdRet serviceId=\"\"/>", functionsProvider.GetFunctionService(functionId));
+
+            functionsProvider.RegisterDialogBoxFunctions("Example", uiOwner);
+            Assert.NotNull(Booting.Function(host, _SettingsDialogBox));
         }
 
         [Fact]

@@ -27,6 +27,9 @@ namespace RENLAVO.FM.Tests
         {
             Host host = Booting.Example();
             IFunctionsProvider functionsProvider = host.brick.functionsProvider;
+            // a model loaded before the brick may be loaded once more
+            functionsProvider.LoadFunctionsModelFile("Example", null, null);
+            Assert.NotNull(Booting.Function(host, "open"));
             Action[] loadings =
             {
                 () => functionsProvider.LoadFunctionsModelFile("Second", host.kernel.GetFullAbsoluteDataPath(null, _SecondModelPath), host.kernel.GetFullAbsoluteDataPath(null, _SecondDependenciesPath)),

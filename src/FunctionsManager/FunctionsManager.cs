@@ -1194,7 +1194,7 @@ namespace RENLAVO.FM.FunctionsManager
             FunctionDatas functionDatas = GetFunctionDatas(modelId, functionModelId);
             if (functionDatas != null)
             {
-                if (functionDatas.IsFunction)
+                if (functionDatas.IsFunction && !String.IsNullOrEmpty(functionDatas.ServiceId))
                 {
                     functionsServiceIds.Remove(functionDatas.ServiceId);
                     functionsServiceIds.Remove(functionDatas.ServiceId);
@@ -3308,7 +3308,7 @@ namespace RENLAVO.FM.FunctionsManager
         private void InitializeFunctionsModel(string modelId)
         {
             ParametersManager.Valorizations.Model.IModel model = parametersManager.GetModel(modelId);
-            if (model != null)
+            if (model != null && !functionsModels.ContainsKey(modelId))
             {
                 //get functions buttons configurations
                 IList<ParametersManager.Valorizations.Configurations.IConfiguration> buttonConfigurations = model.GetRootConfigurations();
@@ -3439,6 +3439,14 @@ namespace RENLAVO.FM.FunctionsManager
             {
                 servicesManager.UnregisterGraphicalService(dialogBoxName);
                 UnregisterFunctionService(modelId, FUNCTION_DIALOG_BOX_IDENTIFIER + dialogBoxName);
+                //forget the function, as the registration added it
+                FunctionDatas functionDatas;
+                if (functionsIds.TryGetValue(FUNCTION_DIALOG_BOX_IDENTIFIER + dialogBoxName, out functionDatas))
+                {
+                    functionsModels[modelId].Remove(functionDatas.FunctionModelId);
+                    functionsIds.Remove(functionDatas.FunctionModelId);
+                    functionsDTMIds.Remove(functionDatas.DTMId);
+                }
                 this.dialogBoxList.Remove(dialogBoxName);
             }
         }
