@@ -3440,8 +3440,8 @@ namespace RENLAVO.FM.FunctionsManager
                 servicesManager.UnregisterGraphicalService(dialogBoxName);
                 UnregisterFunctionService(modelId, FUNCTION_DIALOG_BOX_IDENTIFIER + dialogBoxName);
                 //forget the function, as the registration added it
-                FunctionDatas functionDatas;
-                if (functionsIds.TryGetValue(FUNCTION_DIALOG_BOX_IDENTIFIER + dialogBoxName, out functionDatas))
+                FunctionDatas functionDatas = GetFunctionDatas(modelId, FUNCTION_DIALOG_BOX_IDENTIFIER + dialogBoxName);
+                if (functionDatas != null)
                 {
                     functionsModels[modelId].Remove(functionDatas.FunctionModelId);
                     functionsIds.Remove(functionDatas.FunctionModelId);
