@@ -1,4 +1,4 @@
-#region Calss's using
+#region Class's using
 using System;
 using System.Collections.Generic;
 using System.Xml;
@@ -55,7 +55,7 @@ namespace RENLAVO.FM.Architecture
         #region Class's members
         private readonly List<string> dependenciesEngineFilesPaths = new List<string>();
 
-        private bool dependeciesAreLoaded;
+        private bool dependenciesAreLoaded;
         #endregion
 
         #region Class 's properties
@@ -198,10 +198,10 @@ namespace RENLAVO.FM.Architecture
         /// </summary>
         public override void Start()
         {
-            if (!this.dependeciesAreLoaded)
+            if (!this.dependenciesAreLoaded)
             {
                 LoadDependenciesFiles();
-                this.dependeciesAreLoaded = true;
+                this.dependenciesAreLoaded = true;
             }
 
             functionsManager.EnableNotifications(true);
@@ -253,7 +253,7 @@ namespace RENLAVO.FM.Architecture
 
                     // Use context
                     XmlNode useContextDatas = root.SelectSingleNode(_FMUseContextDatasXmlNodeName);
-                    this.fMInitializationDatas.userProfilAttributePath =
+                    this.fMInitializationDatas.userProfileAttributePath =
                         useContextDatas.Attributes[_FMUserProfileAttributePathDatasXmlAttributeName].Value;
                     this.fMInitializationDatas.operationPhaseAttributePath =
                         useContextDatas.Attributes[_FMOperationPhaseAttributePathDatasXmlAttributeName].Value;
@@ -305,7 +305,7 @@ namespace RENLAVO.FM.Architecture
         }
         #endregion
 
-        #region functions methodss
+        #region functions methods
 
         private void LoadDependenciesFiles()
         {
@@ -317,16 +317,16 @@ namespace RENLAVO.FM.Architecture
 
         private void LoadDependenciesFile(string filePath)
         {
-            bool guess;
+            bool fileExists;
             if (this.kernel.FilesManager.DataFolderZipped)
             {
-                guess = kernel.FilesManager.IsFileExist(filePath);
+                fileExists = kernel.FilesManager.IsFileExist(filePath);
             }
             else
             {
-                guess = System.IO.File.Exists(filePath);
+                fileExists = System.IO.File.Exists(filePath);
             }
-            if (!guess)
+            if (!fileExists)
             {
                 return;
             }

@@ -26,7 +26,7 @@ namespace RENLAVO.FM.FunctionsManager
         // Fields
         //======================================================================
 
-        #region SFunctionDatas class
+        #region FunctionDatas class
         /// <summary>
         /// Data about each function : for example, the full path of it in the PM
         /// </summary>
@@ -709,7 +709,7 @@ namespace RENLAVO.FM.FunctionsManager
         /// <summary>
         /// id of the event FunctionsListChanged
         /// </summary>
-        private const string _FunctionsListChangedEventiD = "FunctionsListChanged";
+        private const string _FunctionsListChangedEventId = "FunctionsListChanged";
 
         /// <summary>
         /// argument format of the event FunctionsListChanged
@@ -921,7 +921,7 @@ namespace RENLAVO.FM.FunctionsManager
             /// <summary>
             /// the user profile attribute path
             /// </summary>
-            public string userProfilAttributePath;
+            public string userProfileAttributePath;
 
 
             /// <summary>
@@ -954,7 +954,7 @@ namespace RENLAVO.FM.FunctionsManager
             functionsManagerDatasModelId = myInitialisationDatas.functionsManagerDatasModelId;
 
             //get user profile attribute
-            userProfileAttribute = (ParametersManager.Valorizations.Attributes.IAttribute)parametersManager.GetElement(myInitialisationDatas.userProfilAttributePath);
+            userProfileAttribute = (ParametersManager.Valorizations.Attributes.IAttribute)parametersManager.GetElement(myInitialisationDatas.userProfileAttributePath);
 
             //get operation phase attribute
             operationPhaseAttribute = (ParametersManager.Valorizations.Attributes.IAttribute)parametersManager.GetElement(myInitialisationDatas.operationPhaseAttributePath);
@@ -1497,7 +1497,7 @@ namespace RENLAVO.FM.FunctionsManager
             }
             #endregion
 
-            #region ELement xml
+            #region Element xml
 
             private StringBuilder elementXml = new StringBuilder(_FunctionsListStringMinimumCapacity);
             #endregion
@@ -2800,19 +2800,19 @@ namespace RENLAVO.FM.FunctionsManager
             /// <returns>the id</returns>
             public override int GetFunctionDTMId(string functionModelId)
             {
-                int bpdtmId = _FunctionDTMIdInvalid;
+                int dtmId = _FunctionDTMIdInvalid;
                 FunctionDatas functionDatas = functionsManager.GetFunctionDatas(modelId, functionModelId);
 
                 if (functionDatas != null)
                 {
-                    bpdtmId = functionDatas.DTMId;
+                    dtmId = functionDatas.DTMId;
                 }
                 else
                 {
                     throw new Exception("RENLAVO.FM.FunctionsManager.GetFunctionDTMId Failed " + functionModelId);
                 }
 
-                return bpdtmId;
+                return dtmId;
             }
 
             /// <summary>
@@ -3144,7 +3144,7 @@ namespace RENLAVO.FM.FunctionsManager
             {
                 string functionsListChanged = string.Format(CultureInfo.InvariantCulture, _FunctionsListChangedArgs);
 
-                servicesManager.NotifyEvent(_FunctionsListChangedEventiD, functionsListChanged);
+                servicesManager.NotifyEvent(_FunctionsListChangedEventId, functionsListChanged);
                 isNotifyFunctionsListChangeWaiting = false;
             }
             else
@@ -3163,7 +3163,7 @@ namespace RENLAVO.FM.FunctionsManager
             {
                 string functionsListChanged = string.Format(CultureInfo.InvariantCulture, _FunctionsListChangedArgs);
 
-                servicesManager.NotifyEvent(_FunctionsListChangedEventiD, functionsListChanged);
+                servicesManager.NotifyEvent(_FunctionsListChangedEventId, functionsListChanged);
                 isNotifyFunctionsListChangeWaiting = false;
             }
         }
@@ -3615,9 +3615,9 @@ namespace RENLAVO.FM.FunctionsManager
         /// <summary>
         /// Decode the xml string incoming from the ps3 protocol
         /// </summary>
-        /// <param name="encoddedResult">the PS3 result</param>
+        /// <param name="encodedResult">the PS3 result</param>
         /// <returns>the decoded result</returns>
-        private bool DecodeOpenModalDialogBoxToPS3Format(string encoddedResult)
+        private bool DecodeOpenModalDialogBoxToPS3Format(string encodedResult)
         {
             #region Structure
             /*
@@ -3625,7 +3625,7 @@ namespace RENLAVO.FM.FunctionsManager
             */
             #endregion
 
-            XmlReader reader = Reading.CreateXmlReader(encoddedResult, true, true, true);
+            XmlReader reader = Reading.CreateXmlReader(encodedResult, true, true, true);
 
             // goes to the OpenScreenInModalWindowRet node
             reader.ReadToFollowing(OUT_MODAL_DIALOG_BOX_ROOT_NODE);
@@ -3691,9 +3691,9 @@ namespace RENLAVO.FM.FunctionsManager
         /// <summary>
         /// Decode the incoming result from ps3 format.
         /// </summary>
-        /// <param name="encoddedResult">the PS3 result</param>
+        /// <param name="encodedResult">the PS3 result</param>
         /// <returns>the decoded result</returns>
-        private MsgBt DecodeMessageDialogBoxToPS3Format(string encoddedResult)
+        private MsgBt DecodeMessageDialogBoxToPS3Format(string encodedResult)
         {
             #region Structure
             /*
@@ -3702,7 +3702,7 @@ namespace RENLAVO.FM.FunctionsManager
                                                     />   
             */
             #endregion
-            XmlReader reader = Reading.CreateXmlReader(encoddedResult, true, true, true);
+            XmlReader reader = Reading.CreateXmlReader(encodedResult, true, true, true);
 
             // goes to the OpenScreenMessageInModalWindowRet node
             reader.ReadToFollowing("OpenScreenMessageInModalWindowRet");
@@ -3823,9 +3823,9 @@ namespace RENLAVO.FM.FunctionsManager
         /// <summary>
         /// Decode the ps3 format and returns the result
         /// </summary>
-        /// <param name="encoddedResult">the PS3 result</param>
+        /// <param name="encodedResult">the PS3 result</param>
         /// <returns>the decoded result</returns>
-        private bool DecodeOpenEmbeddedWindowToPS3Format(string encoddedResult)
+        private bool DecodeOpenEmbeddedWindowToPS3Format(string encodedResult)
         {
             #region Structure
             /*
@@ -3833,7 +3833,7 @@ namespace RENLAVO.FM.FunctionsManager
             */
             #endregion
 
-            XmlReader reader = Reading.CreateXmlReader(encoddedResult, true, true, true);
+            XmlReader reader = Reading.CreateXmlReader(encodedResult, true, true, true);
 
             // goes to the OpenScreenInEmbbeddedWindowRet node
             reader.ReadToFollowing(OUT_EMBBEDDED_WINDOW_ROOT_NODE);
