@@ -1197,7 +1197,6 @@ namespace RENLAVO.FM.FunctionsManager
                 if (functionDatas.IsFunction && !String.IsNullOrEmpty(functionDatas.ServiceId))
                 {
                     functionsServiceIds.Remove(functionDatas.ServiceId);
-                    functionsServiceIds.Remove(functionDatas.ServiceId);
                     functionDatas.ServiceId = string.Empty;
                 }
             }
@@ -1284,7 +1283,7 @@ namespace RENLAVO.FM.FunctionsManager
                 functionsNames.Add(function.Key);
             }
 
-            DisableFunctions(functionsNames.ToArray(Type.GetType("System.String")) as string[]);
+            DisableFunctions(functionsNames.ToArray(typeof(string)) as string[]);
         }
         #endregion
 
@@ -2095,11 +2094,10 @@ namespace RENLAVO.FM.FunctionsManager
                 string subAttribute;
 
                 //loop over the attributes and look for them in parameter manager elements
-                GFLAttribute subElementDescription = attributeIconDescription;
-                subElementDescription.PMElement = PMElement;
-                subAttribute = subElementDescription.GetElementXml();
+                attributeIconDescription.PMElement = PMElement;
+                subAttribute = attributeIconDescription.GetElementXml();
 
-                if (!subElementDescription.IsEmpty)
+                if (!attributeIconDescription.IsEmpty)
                 {
                     attribute.Append(" " + subAttribute);
                     SetEmpty(false);
@@ -3196,7 +3194,7 @@ namespace RENLAVO.FM.FunctionsManager
             int pmPathArrayCount = pMfunctionModifiableStates.Length;
             for (int i = 0; i < pmPathArrayCount; i++)
             {
-                ParametersManager.Valorizations.Attributes.IAttribute attribute = (ParametersManager.Valorizations.Attributes.IAttribute)((ParametersManager.Valorizations.IElement)configuration).GetChild(pMfunctionModifiableStates[i]);
+                ParametersManager.Valorizations.Attributes.IAttribute attribute = (ParametersManager.Valorizations.Attributes.IAttribute)configuration.GetChild(pMfunctionModifiableStates[i]);
 
                 if (attribute != null)
                 {
@@ -3217,7 +3215,6 @@ namespace RENLAVO.FM.FunctionsManager
         /// <param name="attribute">the attribute which value changed</param>
         private void NotifyAttributeValueChanged(object sender, ParametersManager.Valorizations.Attributes.IAttribute attribute)
         {
-            ParametersManager.Valorizations.IElement element = ((ParametersManager.Valorizations.IElement)attribute).Parent.Parent;
             NotifyFunctionsListChange();
         }
         #endregion
@@ -3718,8 +3715,6 @@ namespace RENLAVO.FM.FunctionsManager
             else
             {
                 result = result.Replace("button", "");
-                //getting the result status
-                string status = reader.GetAttribute("status");
                 messageBoxDialogResult = (MsgBt)Enum.Parse(typeof(MsgBt), result);
             }
 
