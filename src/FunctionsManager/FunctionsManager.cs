@@ -2057,7 +2057,7 @@ namespace RENLAVO.FM.FunctionsManager
             /// <summary>
             /// my element pm path
             /// </summary>
-            private const string _MyPMPath = _PMPathParameterElement + _PMPathTypeSeparator + "Icon";
+            private const string _MyPMPath = _PMPathParameterElement + _PMPathTypeSeparator + _PMFunctionIconId;
 
             /// <summary>
             /// PathAttributeXmlName
@@ -2067,7 +2067,7 @@ namespace RENLAVO.FM.FunctionsManager
             /// <summary>
             /// attribute element pm path
             /// </summary>
-            private const string _PathAttributePMPath = _PMPathParameterElement + _PMPathTypeSeparator + "Icon" + _PMPathNodeSeparator + _PMPathAttributeElement + _PMPathTypeSeparator + _PathAttributeXmlName;
+            private const string _PathAttributePMPath = _PMPathParameterElement + _PMPathTypeSeparator + _PMFunctionIconId + _PMPathNodeSeparator + _PMPathAttributeElement + _PMPathTypeSeparator + _PathAttributeXmlName;
             #endregion
 
 
@@ -2442,7 +2442,7 @@ namespace RENLAVO.FM.FunctionsManager
             /// <summary>
             /// my Validator Path : validate the element if equals the value
             /// </summary>
-            private const string _MyValidatorValue = "StandardFunctionsGroup";
+            private const string _MyValidatorValue = _FunctionTypeStandardGroup;
 
             /// <summary>
             /// name xml name
@@ -2507,7 +2507,7 @@ namespace RENLAVO.FM.FunctionsManager
             /// <summary>
             /// my Validator Path : validate the element if equals the value
             /// </summary>
-            private const string _MyValidatorValue = "FunctionsGroup";
+            private const string _MyValidatorValue = _FunctionTypeUserGroup;
 
 
             /// <summary>
@@ -2582,7 +2582,7 @@ namespace RENLAVO.FM.FunctionsManager
             /// <summary>
             /// my Validator Path : validate the element if equals the value
             /// </summary>
-            private const string _MyValidatorValue = "FunctionsGroup";
+            private const string _MyValidatorValue = _FunctionTypeUserGroup;
 
 
             /// <summary>
@@ -2932,7 +2932,7 @@ namespace RENLAVO.FM.FunctionsManager
             if (buttonConfigurations.Count <= _PMFunctionsModelRootConfigurationsCount) //one for functions manager and for island menu buttons = separator
             {
                 IList<ParametersManager.Valorizations.Configurations.IConfiguration> rootGroupConfigurations =
-                    buttonConfigurations[0].GetSubConfigurations();
+                    buttonConfigurations[ConstantValues._FUNCTIONS_CONFIGURATION_INDEX].GetSubConfigurations();
 
                 if (rootGroupConfigurations.Count == _PMFunctionsModelRootFunctionsCount)
                 {
@@ -2941,7 +2941,7 @@ namespace RENLAVO.FM.FunctionsManager
                     FMGFLContext context = new FMGFLContext(this, modelId, kernel);
                     GFLFunctionUserRootGroup functionRootGroupGFL = new GFLFunctionUserRootGroup(this, context);
                     ParametersManager.Valorizations.Configurations.IConfiguration rootGroupConfiguration =
-                        rootGroupConfigurations[0];
+                        rootGroupConfigurations[ConstantValues._ListFirstIndex];
                     functionRootGroupGFL.PMElement = rootGroupConfiguration;
                     string rootGroupConfigurationXml = functionRootGroupGFL.GetElementXml();
 
@@ -3312,12 +3312,12 @@ namespace RENLAVO.FM.FunctionsManager
                 if (buttonConfigurations.Count <= _PMFunctionsModelRootConfigurationsCount)
                 {
                     IList<ParametersManager.Valorizations.Configurations.IConfiguration> rootGroupConfigurations =
-                        buttonConfigurations[0].GetSubConfigurations();
+                        buttonConfigurations[ConstantValues._FUNCTIONS_CONFIGURATION_INDEX].GetSubConfigurations();
 
                     if (rootGroupConfigurations.Count == _PMFunctionsModelRootFunctionsCount)
                     {
                         ParametersManager.Valorizations.Configurations.IConfiguration rootGroupConfiguration =
-                            rootGroupConfigurations[0];
+                            rootGroupConfigurations[ConstantValues._ListFirstIndex];
 
                         FunctionsModelDatas functionsModelDatas = new FunctionsModelDatas();
                         functionsModels.Add(modelId, functionsModelDatas);
