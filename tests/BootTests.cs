@@ -11,7 +11,7 @@ using Xunit;
 namespace RENLAVO.FM.Tests
 {
     /// <summary>
-    /// Job 1 : boot
+    /// Boot : the brick loads its context, starts, stops and is released
     /// </summary>
     public class BootTests
     {

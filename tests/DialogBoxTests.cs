@@ -14,7 +14,7 @@ using Xunit;
 namespace RENLAVO.FM.Tests
 {
     /// <summary>
-    /// Jobs 10 to 12 : dialog box functions, dialog, safety, file and message boxes
+    /// Dialog box functions, dialog, safety, file and message boxes
     /// </summary>
     public class DialogBoxTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace RENLAVO.FM.Tests
 {
     /// <summary>
-    /// Jobs 8 and 9 : function services and execution
+    /// Function services and execution
     /// </summary>
     public class ExecutionTests
     {

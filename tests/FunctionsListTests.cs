@@ -12,7 +12,7 @@ using Xunit;
 namespace RENLAVO.FM.Tests
 {
     /// <summary>
-    /// Jobs 2 to 7 : functions models, the functions list, states, notifications and the user profile
+    /// Functions models, the functions list, states, notifications and the user profile
     /// </summary>
     public class FunctionsListTests
     {
