@@ -2067,7 +2067,7 @@ namespace RENLAVO.FM.FunctionsManager
             /// <summary>
             /// attribute element pm path
             /// </summary>
-            private const string _PathAttributePMPath = _PMPathParameterElement + _PMPathTypeSeparator + _PMFunctionIconId + _PMPathNodeSeparator + _PMPathAttributeElement + _PMPathTypeSeparator + _PathAttributeXmlName;
+            private const string _PathAttributePMPath = _PMPathParameterElement + _PMPathTypeSeparator + _PMFunctionIconId + _PMPathNodeSeparator + _PMPathAttributeElement + _PMPathTypeSeparator + _PMFunctionIconPathId;
             #endregion
 
 
